@@ -1,0 +1,32 @@
+using DevExpress.Maui.Core;
+using System;
+using VallaTra.Services;
+using VallaTra.ViewModels;
+using VallaTra.Views;
+using static Java.Util.Jar.Attributes;
+using static System.Runtime.InteropServices.JavaScript.JSType;
+
+namespace VallaTra.Services
+{
+    public class GlobalExceptionHandler: IGlobalExceptionHandler
+    {
+        /// <summary>
+        /// Awaits the given work and, on any exception, routes to the crash report page with an
+        /// absolute route.
+        /// </summary>
+        public async Task HandleExceptionAsync(Func<Task> tryAsync)
+        {
+            // Run any asynchronous code
+            try
+            {
+                // Awaiting here lets faults from the asynchronous work reach the catch below.
+                await tryAsync();
+            }
+            catch (Exception e)
+            {
+                // Catch exceptions from the asynchronous code
+                await Shell.Current.GoToAsync("//CrashReportPage");
+            }
+        }
+    }
+}

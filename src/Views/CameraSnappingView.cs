@@ -1,0 +1,22 @@
+using CommunityToolkit.Mvvm.Messaging;
+using System.ComponentModel;
+using System.Net.Http.Headers;
+using System.Text.Json;
+using VallaTra.Constants;
+using VallaTra.Properties;
+using VallaTra.Services;
+using VallaTra.ViewModels;
+using static Java.Util.Concurrent.Flow;
+
+namespace VallaTra.Views;
+
+public partial class CameraSnappingView : ContentView, INotifyPropertyChanged
+{
+    /// <summary>
+    /// Builds the camera snapshot view; controls come from its markup through InitializeComponent.
+    /// </summary>
+    public CameraSnappingView()
+    {
+        InitializeComponent();
+    }
+}

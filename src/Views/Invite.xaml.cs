@@ -1,0 +1,75 @@
+using Microsoft.Maui.Controls.Xaml;
+using VallaTra.Common;
+using VallaTra.Models;
+namespace VallaTra.Views;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class Invite : ContentPage
+{
+    string Reference = "";
+    System.Threading.Timer process;
+    public Invite()
+    {
+        InitializeComponent();
+        BindingContext = this;
+    }
+
+    public Invite(string TransactionRef)
+    {
+        InitializeComponent();
+        Reference = TransactionRef;
+        BindingContext = this;
+    }
+
+    protected override void OnAppearing()
+    {
+        xrbarcode.Value = "https://wallet.example/app";
+        
+        base.OnAppearing();
+
+        // One-shot timer: it fires once after 2000 ms, and period -1 means it never repeats. The
+        // transfer is therefore checked only once per appearance.
+        process = new System.Threading.Timer((e) =>
+        {
+            
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                // Runs on the main thread, so the alert and navigation below can touch the UI.
+                SendRequests sendRequests = await RestAPI.ClientRest.GetSendRequests(Reference);
+                if (sendRequests != null)
+                {
+                    // A non-null received amount counts as confirmation of the transfer.
+                    if (sendRequests.AmountReceived != null)
+                    {
+                        process.Dispose();
+                        await DisplayAlert("Success", "Successfully Transferred to User", "Ok");
+                        await Navigation.PopAsync();
+                    }
+                }
+            });
+        }, null, 2000, -1);
+    }
+
+    protected override void OnDisappearing()
+    {
+
+        base.OnDisappearing();
+    }
+
+
+    /// <summary>
+    /// Returning true marks the back press as handled after popping the page.
+    /// </summary>
+    protected override bool OnBackButtonPressed()
+    {
+        bool result = true;
+        base.OnBackButtonPressed();
+        Navigation.PopAsync();
+        return result;
+    }
+
+    private void btnCancel_Clicked(object sender, EventArgs e)
+    {
+        Navigation.PopAsync();
+    }
+}
