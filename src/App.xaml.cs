@@ -1,6 +1,5 @@
 using VallaTra.Helpers;
 using System.Web;
-using VallaTra.Constants;
 using VallaTra.Views;
 
 namespace VallaTra

@@ -1,7 +1,7 @@
 using DevExpress.Maui;
 using VallaTra.Helpers;
+using VallaTra.Services;
 using ZXing.Net.Maui.Controls;
-using VallaTra.Constants;
 
 #if ANDROID
 using Microsoft.Maui.Handlers;
@@ -30,6 +30,8 @@ public static class MauiProgram
                 fonts.AddFont("OpenSans-Semibold.ttf", "OpenSansSemibold");
             });
         builder.Services.AddSingleton<IDeepLinkService, DeepLinkService>();
+        builder.Services.AddSingleton<IGlobalExceptionHandler, GlobalExceptionHandler>();
+#if ANDROID
         #region Customization for Android Platform
         // Use the ApplicationHandler to map deep links
         Microsoft.Maui.Handlers.ApplicationHandler.Mapper.AppendToMapping("IApplication", (handler, view) =>
@@ -46,6 +48,7 @@ public static class MauiProgram
             }
         });
         #endregion
+#endif
         return builder.Build();
     }
 }

@@ -328,7 +328,8 @@ namespace VallaTra.RestAPI
                 }
                 else
                 {
-                    Res = await response.Content.ReadAsStringAsync();
+                    // A rejected registration answers null, which the caller reports as an error.
+                    Res = null;
                 }
                 return Res;
             }

@@ -3,7 +3,6 @@ using System;
 using VallaTra.Services;
 using VallaTra.ViewModels;
 using VallaTra.Views;
-using static Java.Util.Jar.Attributes;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace VallaTra.Services
@@ -11,8 +10,8 @@ namespace VallaTra.Services
     public class GlobalExceptionHandler: IGlobalExceptionHandler
     {
         /// <summary>
-        /// Awaits the given work and, on any exception, routes to the crash report page with an
-        /// absolute route.
+        /// Awaits the given work and, on any exception, keeps it for the crash report page and
+        /// opens that page in the app's navigation.
         /// </summary>
         public async Task HandleExceptionAsync(Func<Task> tryAsync)
         {
@@ -25,7 +24,8 @@ namespace VallaTra.Services
             catch (Exception e)
             {
                 // Catch exceptions from the asynchronous code
-                await Shell.Current.GoToAsync("//CrashReportPage");
+                CrashReportViewModel.GlobalException = e;
+                await Application.Current.MainPage.Navigation.PushAsync(new CrashReportPage(new CrashReportViewModel()));
             }
         }
     }

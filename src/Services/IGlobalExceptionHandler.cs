@@ -3,7 +3,6 @@ using System;
 using VallaTra.Services;
 using VallaTra.ViewModels;
 using VallaTra.Views;
-using static Java.Util.Jar.Attributes;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace VallaTra.Services

@@ -89,7 +89,7 @@ namespace VallaTra.ViewModels
                 // Call your Login REST method
                 var result = await LoginRest.LoginUserAsync(Email, Password);
 
-                if (result.Id != null)
+                if (result?.Id != null)
                 {
                     // Save login state if remember me is checked
                     if (RememberMe)

@@ -2,11 +2,8 @@ using CommunityToolkit.Mvvm.Messaging;
 using System.ComponentModel;
 using System.Net.Http.Headers;
 using System.Text.Json;
-using VallaTra.Constants;
-using VallaTra.Properties;
 using VallaTra.Services;
 using VallaTra.ViewModels;
-using static Java.Util.Concurrent.Flow;
 
 namespace VallaTra.Views;
 

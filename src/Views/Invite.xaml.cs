@@ -1,5 +1,4 @@
 using Microsoft.Maui.Controls.Xaml;
-using VallaTra.Common;
 using VallaTra.Models;
 namespace VallaTra.Views;
 
@@ -27,8 +26,8 @@ public partial class Invite : ContentPage
         
         base.OnAppearing();
 
-        // One-shot timer: it fires once after 2000 ms, and period -1 means it never repeats. The
-        // transfer is therefore checked only once per appearance.
+        // Checks the transfer every 2000 ms while the page is open; the timer is disposed once the
+        // transfer is seen or the page disappears.
         process = new System.Threading.Timer((e) =>
         {
             
@@ -47,11 +46,12 @@ public partial class Invite : ContentPage
                     }
                 }
             });
-        }, null, 2000, -1);
+        }, null, 2000, 2000);
     }
 
     protected override void OnDisappearing()
     {
+        process?.Dispose();
 
         base.OnDisappearing();
     }

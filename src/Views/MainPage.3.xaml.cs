@@ -14,6 +14,12 @@ namespace VallaTra.Views
         public MainPage()
         {
             InitializeComponent();
+            collectionView.ItemTemplate = CreateDepositSlipTemplate();
+            // The wallet hint shows until it has been closed once.
+            if (Preferences.Get("MainMenuHint", "false") == "false")
+            {
+                popupWalletCreated1.IsOpen = true;
+            }
         }
 
         private DataTemplate CreateDepositSlipTemplate()

@@ -18,6 +18,10 @@ namespace VallaTra.Views
 {
     public partial class MainPage : ContentPage
     {
+        // Withdraw limit, the amount entered, and the fee and paid-out amount of a withdraw request.
+        double MaxAmount, value, feetotal, withdrawAmount;
+        FilteringSessionsUIViewModel session;
+
         #region POPUP FUNCTIONS
 
         // SHOW PROFILE POPUP
@@ -125,11 +129,11 @@ namespace VallaTra.Views
             else
             {
                 await Application.Current.MainPage.DisplayAlert("Error", "Please enter a amount greater than 0", "Ok");
-                // TopUp reopens the top-up popup, but line 125 runs afterwards and closes it
-                // again.
+                // TopUp reopens the top-up popup, which stays open for another try.
                 TopUp();
+                return;
             }
-            // Runs on every path, including after an error alert, so the top-up popup is always
+            // Runs once a request was made, whether it succeeded or not, so the top-up popup is
             // closed when this handler ends.
             popupTopUp.IsOpen = false;
         }
@@ -166,6 +170,25 @@ namespace VallaTra.Views
         public async void SendAmount()
         {
             popupSendAmount.IsOpen = true;
+        }
+
+        // TOP UP, SEND AND RECEIVE - OPEN POPUP
+        private void btnTopUp_Clicked(object sender, EventArgs e) => OpenWithHint("TopUpHint", popupTopUpHint, TopUp);
+
+        private void btnSendAmount_Clicked(object sender, EventArgs e) => OpenWithHint("SendAmountHint", popupSendAmountHint, SendAmount);
+
+        private void btnReceiveFunds_Clicked(object sender, EventArgs e) => OpenWithHint("ReceiveFundsHint", popupReceiveFundsHint, ReceiveFunds);
+
+        // Like btnWithdraw: the hint shows until the user ticks "don't show again"; its close
+        // handler then opens the job itself.
+        private void OpenWithHint(string hintKey, DXPopup hintPopup, Action open)
+        {
+            if (Preferences.Get(hintKey, "false") == "false")
+            {
+                hintPopup.IsOpen = true;
+                return;
+            }
+            open();
         }
 
         // RECEIVE FUNDS - APPROVE PAYMENT
@@ -340,13 +363,26 @@ namespace VallaTra.Views
             }
         }
 
+        // WITHDRAW REQUEST - SHOW FEE AND OPEN VIEW
+        private async void btnWithdrawView_Clicked(object sender, EventArgs e)
+        {
+            // The fee rate is a percentage of the amount entered; the rest is paid out.
+            var fee = await LoginRest.GetWithdrawFeeRateAsync();
+            feetotal = value * fee.Rate / 100;
+            withdrawAmount = value - feetotal;
+            lblTransactionFee.Text = "Fee: " + feetotal.ToString("C").Replace("$", "R");
+            lblWithdrawAmount.Text = "Paid Out: " + withdrawAmount.ToString("C").Replace("$", "R");
+            popupWithdraw.IsOpen = false;
+            popupWithdrawView.IsOpen = true;
+        }
+
         // SUBMIT WITHDRAW REQUEST
         private async void btnSubmitRequest_Clicked(object sender, EventArgs e)
         {
             // Every path ends by closing the withdraw view, whether the user confirms or declines.
             if (await Application.Current.MainPage.DisplayAlert("Warning", "Are you sure you want to continue...", "Yes", "No"))
             {
-                var resp = await ClientRest.ValidateBankAccountDetails(new BankAccount
+                var resp = LoginRest.ValidateBankAccountDetails(new BankAccount
                 {
                     AccountNo = numAccountNumber.Text,
                     AccountType = Convert.ToString(pkrAccountType.SelectedIndex + 1),
@@ -357,9 +393,7 @@ namespace VallaTra.Views
                 // the user as the error message.
                 if (resp == "Success")
                 {
-                    // CreateWithdrawRequest is not awaited here, so response holds whatever that
-                    // call returns directly.
-                    var response = ClientRest.CreateWithdrawRequest(new Withdraws
+                    var response = await LoginRest.CreateWithdrawRequestAsync(new Withdraws
                     {
                         AccountHolder = edtAccountHolder.Text,
                         AccountReference = edtAccountHolder.Text,
@@ -408,6 +442,26 @@ namespace VallaTra.Views
             popupPaymentReference.IsOpen = false;
             // Closing the reference popup goes back to Settings, not to the page itself.
             popupSettings.IsOpen = true;
+        }
+
+        // OPEN SETTINGS
+        private void btnSettings_Clicked(object sender, EventArgs e)
+        {
+            popupSettings.IsOpen = true;
+        }
+
+        // OPEN BANK SETTINGS
+        private void btnBankSettings_Clicked(object sender, EventArgs e)
+        {
+            popupSettings.IsOpen = false;
+            popupBankSettings.IsOpen = true;
+        }
+
+        // OPEN TRANSACTION HISTORY
+        private async void btnTransactionHistory_Clicked(object sender, EventArgs e)
+        {
+            popupSettings.IsOpen = false;
+            await Navigation.PushAsync(new TransactionHistory());
         }
 
         // CANCEL SETTINGS
@@ -488,7 +542,9 @@ namespace VallaTra.Views
             else
             {
                 await Application.Current.MainPage.DisplayAlert("Error", "Please Enter a Amount Greater Than 0", "Ok");
+                // The send popup stays open for another try.
                 SendAmount();
+                return;
             }
             popupSendAmount.IsOpen = false;
         }

@@ -1,4 +1,7 @@
 using System;
+using DevExpress.Maui.Core;
+using VallaTra.Models;
+using VallaTra.RestAPI;
 using VallaTra.Views.ViewModels;
 
 namespace VallaTra.Views;
@@ -9,7 +12,7 @@ public partial class TransactionHistory : ContentPage
 	public TransactionHistory()
 	{
 		InitializeComponent();
-        // The page binds to this view model, so the card list's FilteredSessions binding resolves
+        // The page binds to this view model, so the card list's ItemsSource binding resolves
         // against it.
         BindingContext = ViewModel = new FilteringSessionsUIViewModel();
     }
@@ -23,8 +26,13 @@ public partial class TransactionHistory : ContentPage
     /// Wired to each card's Cancel button Clicked event; the button is enabled only while Pending
     /// is true.
     /// </summary>
-    private void CancelTransactionCommand(object sender, EventArgs e)
+    private async void CancelTransactionCommand(object sender, EventArgs e)
     {
-
+        if ((sender as DXButton)?.CommandParameter is Transactions transaction)
+        {
+            await ClientRest.CancelTransaction(transaction.TransactionRef);
+            // A new view model reloads the pending list, which no longer holds the transaction.
+            BindingContext = ViewModel = new FilteringSessionsUIViewModel();
+        }
     }
 }

@@ -1,0 +1,7 @@
+namespace VallaTra.Models.Login
+{
+    public class ForgotPasswords
+    {
+        public string Email { get; set; }
+    }
+}

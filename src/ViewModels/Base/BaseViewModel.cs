@@ -1,0 +1,8 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace VallaTra.ViewModels.Base
+{
+    public class BaseViewModel : ObservableObject
+    {
+    }
+}
