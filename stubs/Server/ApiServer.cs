@@ -92,8 +92,9 @@ public static class ApiServer
         var builder = WebApplication.CreateBuilder();
         builder.Logging.ClearProviders();
         builder.WebHost.UseUrls(url);
-        var app = builder.Build();
         var store = JsonSerializer.Deserialize<Store>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+        builder.Services.AddSingleton(store);
+        var app = builder.Build();
         // One request at a time, so the store needs no other locking.
         var gate = new SemaphoreSlim(1);
         app.Use(async (context, next) =>

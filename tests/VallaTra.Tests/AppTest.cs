@@ -1,5 +1,7 @@
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using VallaTra.Host;
+using VallaTra.Models.Login;
 using VallaTra.RestAPI;
 using VallaTra.Server;
 using VallaTra.Views;
@@ -25,6 +27,8 @@ public abstract class AppTest : IAsyncLifetime
 
     public async Task DisposeAsync() => await server.DisposeAsync();
 
+    protected Store Store => server.Services.GetRequiredService<Store>();
+
     protected Page Page => Host.CurrentPage;
 
     protected T Named<T>(string name) => Page.FindByName<T>(name);
@@ -49,6 +53,13 @@ public abstract class AppTest : IAsyncLifetime
 
     protected Task AlertShown(string title, string message = null) =>
         Until(() => Host.Alerts.ToArray().Any(a => a.Title == title && (message == null || a.Message == message)), $"alert {title}: {message}");
+
+    /// <summary>Registers another user with the API stand-in and answers that user's id.</summary>
+    protected async Task<string> RegisterUser(string email)
+    {
+        await LoginRest.RegisterUser(new RegistrationData { FirstName = "Sipho", LastName = "Dlamini", Email = email, Password = Password });
+        return Store.ByEmail(email).Id;
+    }
 
     protected async Task LogIn(string email = Email, string password = Password)
     {
