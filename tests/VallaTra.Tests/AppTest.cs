@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Builder;
+using DevExpress.Maui.Core;
 using Microsoft.Extensions.DependencyInjection;
 using VallaTra.Host;
 using VallaTra.Models.Login;
@@ -59,6 +60,15 @@ public abstract class AppTest : IAsyncLifetime
     {
         await LoginRest.RegisterUser(new RegistrationData { FirstName = "Sipho", LastName = "Dlamini", Email = email, Password = Password });
         return Store.ByEmail(email).Id;
+    }
+
+    /// <summary>The card of a list that shows this transaction reference, once the list holds it.</summary>
+    protected static async Task<DXBorder> Card(Layout list, string reference)
+    {
+        Func<DXBorder> find = () => list.Children.OfType<DXBorder>()
+            .FirstOrDefault(c => c.GetVisualTreeDescendants().Any(e => e is Label { Text: var text } && text == reference));
+        await Until(() => find() != null, "card " + reference);
+        return find();
     }
 
     protected async Task LogIn(string email = Email, string password = Password)
