@@ -1,7 +1,8 @@
 // Starts the API stand-in and the app under the phone-host stand-in, then prints the first screen.
+extern alias server;
 using VallaTra.Host;
 using VallaTra.RestAPI;
-using VallaTra.Server;
+using server::VallaTra.Server;
 
 var server = ApiServer.Create(Configurations.Baseurl.TrimEnd('/'));
 await server.StartAsync();

@@ -1,6 +1,8 @@
 // Stand-in for the app's REST API server, which can't be had here: every call that LoginRest,
 // UserAuthService and ClientRest make, answered from an in-memory store seeded from seed.json.
 using System.Text.Json;
+using VallaTra.Models;
+using VallaTra.Models.Login;
 
 namespace VallaTra.Server;
 
@@ -14,54 +16,19 @@ public class User
     public string LastName { get; set; }
     public string IDNumber { get; set; }
     public string PhoneNumber { get; set; }
-    public Dictionary<string, object> BankDetails { get; set; }
+    public BankDetails BankDetails { get; set; }
     public Dictionary<string, byte[]> Documents { get; set; } = new();
 }
 
-public class Transaction
-{
-    public string UserId { get; set; }
-    public string TransactionRef { get; set; }
-    public int Type { get; set; }
-    public double AmountPaid { get; set; }
-    public double ActualAmountPaid { get; set; }
-    public DateTime DateCreated { get; set; }
-    public DateTime LastModified { get; set; }
-    public bool Pending { get; set; }
-    public bool Processed { get; set; }
-    public bool Cancelled { get; set; }
-    public DateTime? DateCancelled { get; set; }
-    public string DocumentReference { get; set; }
-    public byte[] DepositSlip { get; set; }
-}
-
-public class SendRequest
-{
-    public int? id { get; set; }
-    public string TransactionRef { get; set; }
-    public string FromUserId { get; set; }
-    public string ToUserId { get; set; }
-    public double AmountSent { get; set; }
-    public double? AmountReceived { get; set; }
-    public bool Sent { get; set; }
-    public bool Received { get; set; }
-    public DateTime DateCreated { get; set; }
-    public DateTime? DateSent { get; set; }
-    public DateTime? DateReceived { get; set; }
-    public DateTime? LastModified { get; set; }
-}
-
 public record Withdrawal(string UserId, double Amount);
-public record BankAccount(string AccountNo, string AccountType, string BranchCode);
 public record Upload(string UserId, string DocumentType, string FileName, string FileContent);
-public record PasswordChange(string OldPassword, string NewPassword);
-public record EmailOnly(string Email);
 
 public class Store
 {
     public List<User> Users { get; set; } = new();
-    public List<Transaction> Transactions { get; set; } = new();
-    public List<SendRequest> SendRequests { get; set; } = new();
+    public List<Transactions> Transactions { get; set; } = new();
+    public Dictionary<string, byte[]> DepositSlips { get; set; } = new();
+    public List<SendRequests> SendRequests { get; set; } = new();
     public List<Withdrawal> Withdrawals { get; set; } = new();
     public Dictionary<string, string> Company { get; set; }
     public double WithdrawFeeRate { get; set; }
@@ -136,7 +103,7 @@ public static class ApiServer
             return Results.Text("User updated.");
         });
 
-        app.MapPost("/UpdatePassword", (string UserId, PasswordChange model) =>
+        app.MapPost("/UpdatePassword", (string UserId, ChangePassword model) =>
         {
             if (store.User(UserId) is not User u) return Results.NotFound("Unknown user.");
             if (u.Password != model.OldPassword) return Results.BadRequest("The old password is wrong.");
@@ -144,10 +111,10 @@ public static class ApiServer
             return Results.Text("Password updated.");
         });
 
-        app.MapPost("/ForgotUserPassword", (EmailOnly model) =>
+        app.MapPost("/ForgotUserPassword", (ForgotPasswords model) =>
             store.ByEmail(model.Email) is User u ? Results.Ok($"A reset link has been sent to {u.Email}.") : Results.NotFound());
 
-        app.MapPost("/api/UserAuth/ResetPassword", (EmailOnly model) =>
+        app.MapPost("/api/UserAuth/ResetPassword", (ForgotPasswords model) =>
             store.ByEmail(model.Email) != null ? Results.Ok() : Results.NotFound());
 
         app.MapPost("/api/UserAuth/UploadDocument", (Upload model) =>
@@ -170,9 +137,9 @@ public static class ApiServer
         app.MapGet("/GetBankingDetails", (string UserId) =>
             store.User(UserId)?.BankDetails is { } details ? Results.Ok(details) : Results.NotFound());
 
-        app.MapPost("/UpdateBankingDetails", (Dictionary<string, object> model) =>
+        app.MapPost("/UpdateBankingDetails", (BankDetails model) =>
         {
-            if (store.User(model.GetValueOrDefault("UserId")?.ToString()) is not User u) return Results.NotFound();
+            if (store.User(model.UserId) is not User u) return Results.NotFound();
             u.BankDetails = model;
             return Results.Ok("Bank details updated.");
         });
@@ -188,20 +155,21 @@ public static class ApiServer
 
         app.MapGet("/GetWithdrawFee", () => new { Rate = store.WithdrawFeeRate });
 
-        app.MapPost("/api/WithdrawRequests", (Dictionary<string, JsonElement> model) =>
-        {
-            var clientId = model["ClientId"].GetString();
-            var amount = model["Amount"].GetDouble();
-            if (store.User(clientId) == null) return Results.NotFound();
-            if (amount <= 0 || amount > store.Balance(clientId)) return Results.BadRequest("Insufficient funds.");
-            store.Withdrawals.Add(new Withdrawal(clientId, amount));
-            return Results.Ok(model);
-        });
+        app.MapPost("/api/WithdrawRequests", (Withdraws model) => Withdraw(store, model.ClientId, model.Amount, model));
+    }
+
+    // A withdrawal is taken from the balance, and refused past it.
+    static IResult Withdraw(Store store, string userId, double amount, object model)
+    {
+        if (store.User(userId) == null) return Results.NotFound();
+        if (amount <= 0 || amount > store.Balance(userId)) return Results.BadRequest("Insufficient funds.");
+        store.Withdrawals.Add(new Withdrawal(userId, amount));
+        return Results.Ok(model);
     }
 
     static void MapClient(WebApplication app, Store store)
     {
-        app.MapPost("/AddTransaction", (Transaction model) =>
+        app.MapPost("/AddTransaction", (Transactions model) =>
         {
             if (store.User(model.UserId) == null || model.AmountPaid <= 0) return Results.BadRequest();
             model.Pending = true;
@@ -218,7 +186,7 @@ public static class ApiServer
 
         app.MapPost("/CancelTransaction", (string TransactionRef) =>
         {
-            if (store.Transactions.FirstOrDefault(t => t.TransactionRef == TransactionRef && t.Pending) is not Transaction t)
+            if (store.Transactions.FirstOrDefault(t => t.TransactionRef == TransactionRef && t.Pending) is not Transactions t)
                 return Results.NotFound();
             (t.Pending, t.Cancelled, t.DateCancelled) = (false, true, DateTime.Now);
             return Results.Ok("Transaction cancelled.");
@@ -226,9 +194,10 @@ public static class ApiServer
 
         app.MapPost("/UploadDocument", (string TransactionRef, Upload model) =>
         {
-            if (store.Transactions.FirstOrDefault(t => t.TransactionRef == TransactionRef) is not Transaction t)
+            if (store.Transactions.FirstOrDefault(t => t.TransactionRef == TransactionRef) is not Transactions t)
                 return Results.NotFound();
-            (t.DepositSlip, t.DocumentReference) = (Convert.FromBase64String(model.FileContent), model.FileName);
+            store.DepositSlips[TransactionRef] = Convert.FromBase64String(model.FileContent);
+            t.DocumentReference = model.FileName;
             return Results.Ok("Deposit slip uploaded.");
         });
 
@@ -236,17 +205,9 @@ public static class ApiServer
 
         app.MapGet("/GetUserAccountBalance", (string UserId) => store.Balance(UserId));
 
-        app.MapPost("/AddWithdraw", (Dictionary<string, JsonElement> model) =>
-        {
-            var userId = model["UserId"].GetString();
-            var amount = model["AmountRequested"].GetDouble();
-            if (store.User(userId) == null) return Results.NotFound();
-            if (amount <= 0 || amount > store.Balance(userId)) return Results.BadRequest("Insufficient funds.");
-            store.Withdrawals.Add(new Withdrawal(userId, amount));
-            return Results.Ok(model);
-        });
+        app.MapPost("/AddWithdraw", (Withdraw model) => Withdraw(store, model.UserId, model.AmountRequested, model));
 
-        app.MapPost("/AddSendRequest", (SendRequest model) =>
+        app.MapPost("/AddSendRequest", (SendRequests model) =>
         {
             if (store.User(model.FromUserId) == null || model.AmountSent <= 0) return Results.BadRequest();
             model.id = store.SendRequests.Count + 1;
@@ -256,12 +217,12 @@ public static class ApiServer
         });
 
         app.MapGet("/GetSendRequests", (string TransactionRef) =>
-            store.SendRequests.FirstOrDefault(s => s.TransactionRef == TransactionRef) is SendRequest s ? Results.Ok(s) : Results.NotFound());
+            store.SendRequests.FirstOrDefault(s => s.TransactionRef == TransactionRef) is SendRequests s ? Results.Ok(s) : Results.NotFound());
 
         // The receiver scans the reference: the request is marked received by that user.
-        app.MapPost("/UpdateSendRequest", (string TransactionRef, SendRequest model) =>
+        app.MapPost("/UpdateSendRequest", (string TransactionRef, SendRequests model) =>
         {
-            if (store.SendRequests.FirstOrDefault(s => s.TransactionRef == TransactionRef && !s.Received) is not SendRequest s)
+            if (store.SendRequests.FirstOrDefault(s => s.TransactionRef == TransactionRef && !s.Received) is not SendRequests s)
                 return Results.NotFound();
             if (store.User(model.FromUserId) == null) return Results.BadRequest();
             (s.Received, s.AmountReceived, s.ToUserId, s.DateReceived, s.LastModified) = (true, s.AmountSent, model.FromUserId, DateTime.Now, DateTime.Now);

@@ -1,10 +1,12 @@
+extern alias server;
 using Microsoft.AspNetCore.Builder;
+using DevExpress.Maui.Controls;
 using DevExpress.Maui.Core;
 using Microsoft.Extensions.DependencyInjection;
 using VallaTra.Host;
 using VallaTra.Models.Login;
 using VallaTra.RestAPI;
-using VallaTra.Server;
+using server::VallaTra.Server;
 using VallaTra.Views;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -69,6 +71,15 @@ public abstract class AppTest : IAsyncLifetime
             .FirstOrDefault(c => c.GetVisualTreeDescendants().Any(e => e is Label { Text: var text } && text == reference));
         await Until(() => find() != null, "card " + reference);
         return find();
+    }
+
+    protected DXPopup Popup(string name) => Named<DXPopup>(name);
+
+    /// <summary>Logs in and closes the wallet hint.</summary>
+    protected async Task OpenMainPage()
+    {
+        await LogIn();
+        Tap("Close", Popup("popupWalletCreated1"));
     }
 
     protected async Task LogIn(string email = Email, string password = Password)

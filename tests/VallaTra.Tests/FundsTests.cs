@@ -1,4 +1,3 @@
-using DevExpress.Maui.Controls;
 using Microsoft.Extensions.DependencyInjection;
 using VallaTra.Models;
 using VallaTra.Models.Login;
@@ -11,14 +10,6 @@ namespace VallaTra.Tests;
 
 public class FundsTests : AppTest
 {
-    DXPopup Popup(string name) => Named<DXPopup>(name);
-
-    async Task OpenMainPage()
-    {
-        await LogIn();
-        Tap("Close", Popup("popupWalletCreated1"));
-    }
-
     [Fact]
     public async Task Send_InviteSeesPaymentReceivedLater_AndGoesBack()
     {

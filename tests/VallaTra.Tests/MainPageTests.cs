@@ -1,24 +1,14 @@
-using DevExpress.Maui.Controls;
-using DevExpress.Maui.Core;
+extern alias server;
 using DevExpress.Maui.Editors;
 using VallaTra.Host;
 using VallaTra.Models;
 using VallaTra.RestAPI;
-using VallaTra.Server;
+using server::VallaTra.Server;
 
 namespace VallaTra.Tests;
 
 public class MainPageTests : AppTest
 {
-    DXPopup Popup(string name) => Named<DXPopup>(name);
-
-    /// <summary>Logs in and closes the wallet hint.</summary>
-    async Task OpenMainPage()
-    {
-        await LogIn();
-        Tap("Close", Popup("popupWalletCreated1"));
-    }
-
     /// <summary>Taps a main button, ticks "don't show again" on its hint and continues.</summary>
     void Open(string button, string hint, string check)
     {
@@ -191,9 +181,8 @@ public class MainPageTests : AppTest
         await AlertShown("Success", "Deposit Slip uploaded successfully");
         Tap("Take Photo", Popup("popupUploadDepositSlip"));
         await AlertShown("Success", "Deposit Slip captured and uploaded successfully");
-        var transaction = Store.Transactions.Single(t => t.TransactionRef == "TOPUPREF1");
-        Assert.Equal("slip"u8.ToArray(), transaction.DepositSlip);
-        Assert.Equal(Path.GetFileName(PhoneHost.ChosenFile), transaction.DocumentReference);
+        Assert.Equal("slip"u8.ToArray(), Store.DepositSlips["TOPUPREF1"]);
+        Assert.Equal(Path.GetFileName(PhoneHost.ChosenFile), Store.Transactions.Single(t => t.TransactionRef == "TOPUPREF1").DocumentReference);
     }
 
     void FillBankFields(string accountNumber, string branchCode)
