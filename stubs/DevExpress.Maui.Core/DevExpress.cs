@@ -47,8 +47,6 @@ namespace DevExpress.Maui.Core
         public ThemeColor Key { get; set; }
 
         public object ProvideValue(IServiceProvider serviceProvider) => light[Key];
-
-        object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
     }
 
     public class DXButtonBase : Button

@@ -4,7 +4,6 @@
 // alert and prompt, and hands the camera view a scanned barcode.
 using System.Reflection;
 using Microsoft.Maui.Controls.Internals;
-using VallaTra.Host;
 using ZXing.Net.Maui.Controls;
 
 namespace VallaTra.Host
