@@ -253,7 +253,10 @@ namespace VallaTra.RestAPI
                 client.DefaultRequestHeaders.Accept.Add(
                  new MediaTypeWithQualityHeaderValue("application/json"));
 
-                HttpResponseMessage response = await client.GetAsync("Login?Username=" + Uri.EscapeDataString(Username ?? "") + "&Password=" + Uri.EscapeDataString(Password ?? ""));
+                HttpContent content = new StringContent(JsonConvert.SerializeObject(new { Username, Password }),
+                              System.Text.Encoding.UTF8, "application/json");
+
+                HttpResponseMessage response = await client.PostAsync("Login", content);
                 if (response.IsSuccessStatusCode)
                 {
                     string resp = response.Content.ReadAsStringAsync().Result;
@@ -264,7 +267,7 @@ namespace VallaTra.RestAPI
                     Microsoft.Maui.Storage.Preferences.Set("Username", EmpInfo.UserName);
                     Microsoft.Maui.Storage.Preferences.Set("Cellphone", EmpInfo.PhoneNumber);
                     Microsoft.Maui.Storage.Preferences.Set("IDNumber", EmpInfo.IDNumber);
-                    Microsoft.Maui.Storage.Preferences.Set("Password", Password);
+                    await Microsoft.Maui.Storage.SecureStorage.Default.SetAsync("Password", Password);
                     Microsoft.Maui.Storage.Preferences.Set("Id", EmpInfo.Id);
                     Microsoft.Maui.Storage.Preferences.Set("Email", EmpInfo.Email);
 
@@ -286,12 +289,6 @@ namespace VallaTra.RestAPI
                 client.BaseAddress = new Uri(Configurations.Baseurl);
                 client.DefaultRequestHeaders.Clear();
 
-                Microsoft.Maui.Storage.Preferences.Set("FirstName", model.FirstName);
-                Microsoft.Maui.Storage.Preferences.Set("LastName", model.LastName);
-                Microsoft.Maui.Storage.Preferences.Set("Email", model.Email);
-                Microsoft.Maui.Storage.Preferences.Set("Cellphone", model.PhoneNumber);
-                Microsoft.Maui.Storage.Preferences.Set("IDNumber", model.IdNumber);
-
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(model),
                                System.Text.Encoding.UTF8, "application/json");
 
@@ -302,6 +299,12 @@ namespace VallaTra.RestAPI
                 if (response.IsSuccessStatusCode)
                 {
                     EmpInfo = await response.Content.ReadAsStringAsync();
+
+                    Microsoft.Maui.Storage.Preferences.Set("FirstName", model.FirstName);
+                    Microsoft.Maui.Storage.Preferences.Set("LastName", model.LastName);
+                    Microsoft.Maui.Storage.Preferences.Set("Email", model.Email);
+                    Microsoft.Maui.Storage.Preferences.Set("Cellphone", model.PhoneNumber);
+                    Microsoft.Maui.Storage.Preferences.Set("IDNumber", model.IdNumber);
                 }
                 return EmpInfo;
             }

@@ -94,7 +94,7 @@ namespace VallaTra.ViewModels
                     // Save login state if remember me is checked
                     if (RememberMe)
                     {
-                        Preferences.Get("IsLogin", true);
+                        Preferences.Set("IsLogin", true);
                         Preferences.Set("RememberMe", true);
                         Preferences.Set("UserEmail", Email);
                     }
@@ -175,7 +175,7 @@ namespace VallaTra.ViewModels
             Preferences.Set("Username", UserInfo.UserName);
             Preferences.Set("Cellphone", UserInfo.PhoneNumber);
             Preferences.Set("IDNumber", UserInfo.IDNumber);
-            Preferences.Set("Password", Password);
+            await SecureStorage.Default.SetAsync("Password", Password);
             Preferences.Set("Id", UserInfo.Id);
             Preferences.Set("Email", UserInfo.Email);
         }

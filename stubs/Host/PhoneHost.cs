@@ -1,7 +1,7 @@
 // Stand-in for the phone host, which isn't here: what Android and MAUI's platform layer do for the
-// app. It installs a dispatcher, Preferences, Connectivity, DeviceInfo and the pickers, starts the
-// app through its own MauiProgram.CreateMauiApp(), makes its window, answers and records every
-// alert and prompt, and hands the camera view a scanned barcode.
+// app. It installs a dispatcher, Preferences, SecureStorage, Connectivity, DeviceInfo and the
+// pickers, starts the app through its own MauiProgram.CreateMauiApp(), makes its window, answers
+// and records every alert and prompt, and hands the camera view a scanned barcode.
 using System.Reflection;
 using Microsoft.Maui.Controls.Internals;
 using ZXing.Net.Maui.Controls;
@@ -13,6 +13,7 @@ namespace VallaTra.Host
     public class PhoneHost
     {
         static readonly Dictionary<string, object> preferences = new();
+        static readonly Dictionary<string, string> secrets = new();
         static bool installed;
 
         public MauiApp MauiApp { get; private set; }
@@ -31,11 +32,14 @@ namespace VallaTra.Host
         /// <summary>The file the file picker and the camera hand over.</summary>
         public static string ChosenFile { get; set; }
 
-        /// <summary>Starts the app as the phone does. A new phone starts with no stored preferences.</summary>
+        /// <summary>Starts the app as the phone does. A new phone starts with no stored preferences or secrets.</summary>
         public static PhoneHost Start(bool newPhone = true)
         {
             if (newPhone)
+            {
                 lock (preferences) preferences.Clear();
+                lock (secrets) secrets.Clear();
+            }
             Install();
             var host = new PhoneHost();
             host.MauiApp = MauiProgram.CreateMauiApp();
@@ -96,6 +100,7 @@ namespace VallaTra.Host
             installed = true;
             DispatcherProvider.SetCurrent(new InlineDispatcher());
             SetDefault(typeof(Preferences), "SetDefault", new MemoryPreferences());
+            SetDefault(typeof(SecureStorage), "SetDefault", new MemorySecureStorage());
             SetDefault(typeof(Connectivity), "SetCurrent", Fake.Make(typeof(IConnectivity), (m, _) => m.Name switch
             {
                 "get_NetworkAccess" => NetworkAccess.Internet,
@@ -151,6 +156,15 @@ namespace VallaTra.Host
             {
                 lock (preferences) return preferences.TryGetValue(key, out var value) ? (T)value : defaultValue;
             }
+        }
+
+        /// <summary>The phone's secure storage (its keystore), kept while the process runs.</summary>
+        class MemorySecureStorage : ISecureStorage
+        {
+            public Task<string> GetAsync(string key) { lock (secrets) return Task.FromResult(secrets.GetValueOrDefault(key)); }
+            public Task SetAsync(string key, string value) { lock (secrets) secrets[key] = value; return Task.CompletedTask; }
+            public bool Remove(string key) { lock (secrets) return secrets.Remove(key); }
+            public void RemoveAll() { lock (secrets) secrets.Clear(); }
         }
     }
 

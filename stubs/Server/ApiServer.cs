@@ -78,8 +78,9 @@ public static class ApiServer
 
     static void MapAccount(WebApplication app, Store store)
     {
-        app.MapGet("/Login", (string Username, string Password) =>
-            store.Users.FirstOrDefault(u => (u.Email == Username || u.UserName == Username) && u.Password == Password) is User u
+        // The credentials come in the body, matched as the user name or e-mail and the password.
+        app.MapPost("/Login", (User model) =>
+            store.Users.FirstOrDefault(u => (u.Email == model.UserName || u.UserName == model.UserName) && u.Password == model.Password) is User u
                 ? Results.Ok(Public(u)) : Results.Unauthorized());
 
         app.MapGet("/LoginByID", (string Id) => store.User(Id) is User u ? Results.Ok(Public(u)) : Results.NotFound());

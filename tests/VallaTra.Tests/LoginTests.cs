@@ -23,6 +23,9 @@ public class LoginTests : AppTest
         await LogIn();
         Assert.Equal(UserId, Preferences.Get("Id", ""));
         Assert.Equal("Thandi", Preferences.Get("FirstName", ""));
+        // The password is kept in secure storage, never in the plain preferences.
+        Assert.False(Preferences.ContainsKey("Password"));
+        Assert.Equal(Password, await SecureStorage.Default.GetAsync("Password"));
     }
 
     [Theory]
@@ -44,6 +47,7 @@ public class LoginTests : AppTest
     {
         Named<CheckBox>("chkRememberMe").IsChecked = true;
         await LogIn();
+        Assert.True(Preferences.Get("IsLogin", false));
         Host = PhoneHost.Start(newPhone: false);
         Assert.Equal(Email, Named<Entry>("edtEmail").Text);
 
