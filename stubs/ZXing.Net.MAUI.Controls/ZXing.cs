@@ -38,11 +38,16 @@ namespace ZXing.Net.Maui.Controls
     {
         public BarcodeReaderOptions Options { get; set; }
 
+        public bool IsDetecting { get; set; } = true;
+
         public event EventHandler<BarcodeDetectionEventArgs> BarcodesDetected;
 
-        /// <summary>What the camera does when it reads barcodes: raises BarcodesDetected with their values.</summary>
-        public void Detect(params string[] values) =>
-            BarcodesDetected?.Invoke(this, new BarcodeDetectionEventArgs(values.Select(v => new BarcodeResult { Value = v }).ToArray()));
+        /// <summary>What the camera does when it reads barcodes: while detecting, raises BarcodesDetected with their values.</summary>
+        public void Detect(params string[] values)
+        {
+            if (IsDetecting)
+                BarcodesDetected?.Invoke(this, new BarcodeDetectionEventArgs(values.Select(v => new BarcodeResult { Value = v }).ToArray()));
+        }
     }
 
     public class BarcodeGeneratorView : View

@@ -75,8 +75,10 @@ public partial class ScanToPay : ContentPage
         MainThread.BeginInvokeOnMainThread(async () =>
         {
             var first = e.Results?.FirstOrDefault();
-            if (!string.IsNullOrEmpty(first?.Value))
+            if (!string.IsNullOrEmpty(first?.Value) && cameraBarcodeReaderView.IsDetecting)
             {
+                // Detection stops while this code is handled, so later frames of it send nothing.
+                cameraBarcodeReaderView.IsDetecting = false;
                 SendRequests UpdateModel = new()
                 {
                     FromUserId = Preferences.Get("Id", String.Empty),
@@ -95,6 +97,7 @@ public partial class ScanToPay : ContentPage
                 else
                 {
                     await DisplayAlert("Failed", "Payment Failed. Try Again!", "OK");
+                    cameraBarcodeReaderView.IsDetecting = true;
                 }
             }
 
