@@ -169,6 +169,7 @@ namespace VallaTra.Views
                 contentGrid.Children.Add(detailsStack);
 
                 var amountStack = new StackLayout();
+                Grid.SetColumn(amountStack, 1);
 
                 var amountLabel = new Label
                 {

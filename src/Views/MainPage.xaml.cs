@@ -64,7 +64,8 @@ namespace VallaTra.Views
         // SUBMIT TOP UP
         private async void btnSubmitTopUp_Clicked(object sender, EventArgs e)
         {
-            Double res = Convert.ToDouble(edtTopUpAmount.Text);
+            // An empty or non-numeric amount counts as 0 and gets the amount error below.
+            Double.TryParse(edtTopUpAmount.Text, out Double res);
             if (res > 0)
             {
                 // Reference shown to the user for the bank deposit: a GUID with braces and hyphens
@@ -303,8 +304,8 @@ namespace VallaTra.Views
             try
             {
                 var UserId = Preferences.Get("Id", "");
-                // Any failure while loading the default details is swallowed by the empty catch,
-                // leaving the fields as they were.
+                // A failure while loading the default details is shown, and the switch goes back
+                // to custom details.
                 if (togDtailSource != null)
                 {
                     if (togDtailSource.IsToggled)
@@ -358,8 +359,10 @@ namespace VallaTra.Views
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Ok");
+                togDtailSource.IsToggled = false;
             }
         }
 
@@ -514,7 +517,7 @@ namespace VallaTra.Views
         // SUBMIT SEND AMOUNT POPUP
         private async void btnSubmitSendAmount_Clicked(object sender, EventArgs e)
         {
-            var sendAmount = Convert.ToDouble(edtSendAmount.Text);
+            Double.TryParse(edtSendAmount.Text, out Double sendAmount);
             if (sendAmount > 0)
             {
                 // Unlike the top-up reference, the full GUID with hyphens is used; Invite receives
@@ -536,8 +539,15 @@ namespace VallaTra.Views
                     TransactionRef = TransactionId
                 });
 
-                // Navigation happens whatever AddSendRequest returns, including null.
-                await Navigation.PushAsync(new Invite(TransactionId));
+                // Only a request the server recorded is shown to the receiver.
+                if (x != null)
+                {
+                    await Navigation.PushAsync(new Invite(TransactionId));
+                }
+                else
+                {
+                    await Application.Current.MainPage.DisplayAlert("Error", "An Error has Occured. Please Contact Support for more information.", "Ok");
+                }
             }
             else
             {

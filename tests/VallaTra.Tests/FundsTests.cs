@@ -21,6 +21,11 @@ public class FundsTests : AppTest
         Tap("Submit", Popup("popupSendAmount"));
         await AlertShown("Error", "Please Enter a Amount Greater Than 0");
         Assert.True(Popup("popupSendAmount").IsOpen);
+        Host.Alerts.Clear();
+        Type("edtSendAmount", "");
+        Tap("Submit", Popup("popupSendAmount"));
+        await AlertShown("Error", "Please Enter a Amount Greater Than 0");
+        Assert.True(Popup("popupSendAmount").IsOpen);
 
         Type("edtSendAmount", "150");
         Tap("Submit", Popup("popupSendAmount"));
@@ -34,6 +39,15 @@ public class FundsTests : AppTest
         await AlertShown("Success", "Successfully Transferred to User");
         await Until(() => Page is MainPage, "back on MainPage");
         Assert.Equal("850", ClientRest.GetUserAccountBalance(UserId));
+
+        // A send request the server does not record opens no Invite page.
+        Store.Users.RemoveAll(u => u.Id == UserId);
+        Tap("Send");
+        Tap("Continue", Popup("popupSendAmountHint"));
+        Type("edtSendAmount", "50");
+        Tap("Submit", Popup("popupSendAmount"));
+        await AlertShown("Error", "An Error has Occured. Please Contact Support for more information.");
+        Assert.IsType<MainPage>(Page);
     }
 
     [Fact]
@@ -46,6 +60,8 @@ public class FundsTests : AppTest
         Tap("Continue", Popup("popupReceiveFundsHint"));
         Assert.IsType<ScanToPay>(Page);
 
+        // The camera sees the same code in two frames: it is sent once, then a retry is possible.
+        Host.Scan("REF-UNKNOWN");
         Host.Scan("REF-UNKNOWN");
         await AlertShown("Failed", "Payment Failed. Try Again!");
         Assert.IsType<ScanToPay>(Page);
@@ -53,6 +69,7 @@ public class FundsTests : AppTest
         Host.Scan("REF-SCAN-1");
         await AlertShown("Success", "Payment Received Successfully!");
         await Until(() => Page is MainPage, "back on MainPage");
+        Assert.Single(Host.Alerts, a => a.Title == "Failed");
         Assert.Equal("1075", ClientRest.GetUserAccountBalance(UserId));
 
         // A reference already received is not paid again.

@@ -70,6 +70,11 @@ public class MainPageTests : AppTest
         Tap("Submit", Popup("popupTopUp"));
         await AlertShown("Error", "Please enter a amount greater than 0");
         Assert.True(Popup("popupTopUp").IsOpen);
+        Host.Alerts.Clear();
+        Type("edtTopUpAmount", "");
+        Tap("Submit", Popup("popupTopUp"));
+        await AlertShown("Error", "Please enter a amount greater than 0");
+        Assert.True(Popup("popupTopUp").IsOpen);
 
         Type("edtTopUpAmount", "250");
         Tap("Submit", Popup("popupTopUp"));
@@ -174,6 +179,8 @@ public class MainPageTests : AppTest
         Tap("Deposit Slips", Popup("popupSettings"));
         var card = await Card(Named<Layout>("collectionView"), "TOPUPREF1");
         Assert.Contains(card.GetVisualTreeDescendants(), e => e is Label { Text: "Top Up" });
+        // The amount stands in the card's second column, beside the details.
+        Assert.Equal(1, Grid.GetColumn(Find<Label>(card, l => l.Text == "Amount Deposited").Parent));
 
         Tap("Upload Deposit Slip", card);
         Assert.True(Popup("popupUploadDepositSlip").IsOpen);
