@@ -67,8 +67,16 @@ public abstract class AppTest : IAsyncLifetime
     /// <summary>The card of a list that shows this transaction reference, once the list holds it.</summary>
     protected static async Task<DXBorder> Card(Layout list, string reference)
     {
-        Func<DXBorder> find = () => list.Children.OfType<DXBorder>()
-            .FirstOrDefault(c => c.GetVisualTreeDescendants().Any(e => e is Label { Text: var text } && text == reference));
+        // The list fills while it is read; a read that meets it changing looks again.
+        Func<DXBorder> find = () =>
+        {
+            try
+            {
+                return list.Children.OfType<DXBorder>()
+                    .FirstOrDefault(c => c.GetVisualTreeDescendants().Any(e => e is Label { Text: var text } && text == reference));
+            }
+            catch (InvalidOperationException) { return null; }
+        };
         await Until(() => find() != null, "card " + reference);
         return find();
     }
