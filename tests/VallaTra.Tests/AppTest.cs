@@ -83,6 +83,16 @@ public abstract class AppTest : IAsyncLifetime
 
     protected DXPopup Popup(string name) => Named<DXPopup>(name);
 
+    /// <summary>Submits this amount in the popup: the amount error shows and the popup stays open for another try.</summary>
+    protected async Task AmountRejected(string entry, string popup, string amount, string message)
+    {
+        Host.Alerts.Clear();
+        Type(entry, amount);
+        Tap("Submit", Popup(popup));
+        await AlertShown("Error", message);
+        Assert.True(Popup(popup).IsOpen);
+    }
+
     /// <summary>Logs in and closes the wallet hint.</summary>
     protected async Task OpenMainPage()
     {

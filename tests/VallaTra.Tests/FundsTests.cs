@@ -17,15 +17,8 @@ public class FundsTests : AppTest
         await OpenMainPage();
         Tap("Send");
         Tap("Continue", Popup("popupSendAmountHint"));
-        Type("edtSendAmount", "0");
-        Tap("Submit", Popup("popupSendAmount"));
-        await AlertShown("Error", "Please Enter a Amount Greater Than 0");
-        Assert.True(Popup("popupSendAmount").IsOpen);
-        Host.Alerts.Clear();
-        Type("edtSendAmount", "");
-        Tap("Submit", Popup("popupSendAmount"));
-        await AlertShown("Error", "Please Enter a Amount Greater Than 0");
-        Assert.True(Popup("popupSendAmount").IsOpen);
+        foreach (var amount in new[] { "0", "" })
+            await AmountRejected("edtSendAmount", "popupSendAmount", amount, "Please Enter a Amount Greater Than 0");
 
         Type("edtSendAmount", "150");
         Tap("Submit", Popup("popupSendAmount"));

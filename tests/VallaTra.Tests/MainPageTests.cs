@@ -66,15 +66,8 @@ public class MainPageTests : AppTest
     {
         await OpenMainPage();
         Open("Top Up", "popupTopUpHint", "chkTopUpHint");
-        Type("edtTopUpAmount", "0");
-        Tap("Submit", Popup("popupTopUp"));
-        await AlertShown("Error", "Please enter a amount greater than 0");
-        Assert.True(Popup("popupTopUp").IsOpen);
-        Host.Alerts.Clear();
-        Type("edtTopUpAmount", "");
-        Tap("Submit", Popup("popupTopUp"));
-        await AlertShown("Error", "Please enter a amount greater than 0");
-        Assert.True(Popup("popupTopUp").IsOpen);
+        foreach (var amount in new[] { "0", "" })
+            await AmountRejected("edtTopUpAmount", "popupTopUp", amount, "Please enter a amount greater than 0");
 
         Type("edtTopUpAmount", "250");
         Tap("Submit", Popup("popupTopUp"));
