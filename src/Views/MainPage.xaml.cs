@@ -112,7 +112,7 @@ namespace VallaTra.Views
                     edtReference.Text = TransactionId;
                     // Currency text is formatted with the current culture and "$" is swapped for
                     // "R", so the swap only has an effect where the culture's symbol is "$".
-                    edtDispAmount.Text = Convert.ToDouble(res).ToString("C").Replace("$", "R");
+                    edtDispAmount.Text = res.ToString("C").Replace("$", "R");
 
                     // GetPendingBalance is not awaited here, so pendingBalance holds whatever that
                     // call returns directly.
@@ -278,8 +278,8 @@ namespace VallaTra.Views
                 Processed = false,
                 AccountNo = numAccountNumber.Text,
                 BranchCode = numBranchCode.Text,
-                AccountType = Convert.ToInt32(pkrAccountType.SelectedIndex + 1),
-                Bank = Convert.ToInt32(pkrBank.SelectedIndex + 1),
+                AccountType = pkrAccountType.SelectedIndex + 1,
+                Bank = pkrBank.SelectedIndex + 1,
                 AccountHolder = edtAccountHolder.Text,
                 AmountPaidOut = 0,
                 DateTimeProcessed = null,
@@ -334,7 +334,7 @@ namespace VallaTra.Views
                                 {
                                     // Bank is used directly as a 0-based picker index, while the
                                     // withdraw submissions send index + 1.
-                                    pkrBank.SelectedIndex = Convert.ToInt32(res.Bank);
+                                    pkrBank.SelectedIndex = res.Bank;
                                 }
                                 else
                                 {
@@ -401,9 +401,9 @@ namespace VallaTra.Views
                         AccountHolder = edtAccountHolder.Text,
                         AccountReference = edtAccountHolder.Text,
                         TransactionReference = Guid.NewGuid().ToString(),
-                        AccountType = ((object)pkrAccountType.SelectedItem).ToString(),
+                        AccountType = pkrAccountType.SelectedItem.ToString(),
                         Amount = value,
-                        BankName = ((object)pkrBank.SelectedItem).ToString(),
+                        BankName = pkrBank.SelectedItem.ToString(),
                         TransactionFee = feetotal,
                         WithdrawAmount = withdrawAmount,
                         Reject = false,
@@ -528,7 +528,7 @@ namespace VallaTra.Views
                 {
                     DateCreated = DateTime.Now,
                     FromUserId = Preferences.Get("Id", ""),
-                    AmountSent = Convert.ToDouble(sendAmount),
+                    AmountSent = sendAmount,
                     AmountReceived = null,
                     Received = false,
                     Sent = true,
@@ -715,7 +715,7 @@ namespace VallaTra.Views
             accountHolder = edtAccountHolder1.Text;
             if (pkrAccountType1.SelectedIndex >= 0)
             {
-                accountType = ((object)pkrAccountType1.SelectedItem).ToString();
+                accountType = pkrAccountType1.SelectedItem.ToString();
             }
             else
             {
