@@ -235,8 +235,7 @@ namespace VallaTra.RestAPI
                 HttpResponseMessage response = await client.PostAsync("UpdatePassword?UserId=" + UserId, content);
                 if (response.IsSuccessStatusCode)
                 {
-                    string Res = await response.Content.ReadAsStringAsync();
-                    EmpInfo = Res;
+                    EmpInfo = await response.Content.ReadAsStringAsync();
                 }
                 return EmpInfo;
             }

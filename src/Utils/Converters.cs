@@ -27,7 +27,7 @@ namespace VallaTra.Utils
                                        .GetCustomAttributes(typeof(DescriptionAttribute), false)
                                        .Cast<DescriptionAttribute>()
                                        .FirstOrDefault()?.Description;
-            return description != null ? description : null;
+            return description;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

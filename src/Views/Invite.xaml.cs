@@ -62,10 +62,9 @@ public partial class Invite : ContentPage
     /// </summary>
     protected override bool OnBackButtonPressed()
     {
-        bool result = true;
         base.OnBackButtonPressed();
         Navigation.PopAsync();
-        return result;
+        return true;
     }
 
     private void btnCancel_Clicked(object sender, EventArgs e)

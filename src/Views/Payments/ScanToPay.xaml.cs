@@ -63,11 +63,9 @@ public partial class ScanToPay : ContentPage
 
     protected override bool OnBackButtonPressed()
     {
-        bool value = true;
-
         base.OnBackButtonPressed();
         Navigation.PopAsync();
-        return value;
+        return true;
     }
 
     protected async void BarcodesDetected(object sender, BarcodeDetectionEventArgs e)
