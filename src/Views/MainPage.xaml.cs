@@ -524,7 +524,7 @@ namespace VallaTra.Views
                 // this same string to identify the request.
                 string TransactionId = Guid.NewGuid().ToString();
 
-                var x = await ClientRest.AddSendRequest(new SendRequests
+                var sendRequest = await ClientRest.AddSendRequest(new SendRequests
                 {
                     DateCreated = DateTime.Now,
                     FromUserId = Preferences.Get("Id", ""),
@@ -540,7 +540,7 @@ namespace VallaTra.Views
                 });
 
                 // Only a request the server recorded is shown to the receiver.
-                if (x != null)
+                if (sendRequest != null)
                 {
                     await Navigation.PushAsync(new Invite(TransactionId));
                 }
